@@ -78,6 +78,8 @@ public class CharacterControl : MonoBehaviour
         // OnStates is the Happiness parameter's delegate array, so indices 2 and 3 must exist in
         // PlayerData statesData.
         OnStates = PlayerData.instance.parameters.First(x => x.type == ParamType.Happiness).OnStates;
+        OnStates[0] += SetStandAnimation;
+        OnStates[1] += SetStandAnimation;
         OnStates[2] += SetSitAnimation;
         OnStates[3] += SetLayAnimation;
         // After courtship ends, Cleanness is set to its maximum.
@@ -161,6 +163,7 @@ public class CharacterControl : MonoBehaviour
 
         if (animator)
         {
+            SetPose(false, true, false);
         }
     }
 
@@ -174,6 +177,7 @@ public class CharacterControl : MonoBehaviour
 
         if (animator)
         {
+            SetPose(false, false, true);
         }
     }
 
@@ -187,9 +191,23 @@ public class CharacterControl : MonoBehaviour
 
         if (animator)
         {
+            SetPose(true, false, false);
             animator.SetTrigger("cleanStart");
             CheckBadMood();
         }
+    }
+
+    /// <summary>
+    /// Exactly one of stand, sit and lay holds; the animator gets all three.
+    /// </summary>
+    private void SetPose(bool stay, bool sit, bool lay)
+    {
+        isStay = stay;
+        isSit = sit;
+        isLay = lay;
+        animator.SetBool(standBoolValueName, isStay);
+        animator.SetBool(sitBoolValueName, isSit);
+        animator.SetBool(layBoolValueName, isLay);
     }
 
     public void SetSaltoAnimation()
@@ -220,14 +238,13 @@ public class CharacterControl : MonoBehaviour
         transform = GetComponent<Transform>();
         agent = GetComponent<NavMeshAgent>();
         startRotation = transform.forward;
-        // Leaving the start point trigger invokes DogNotOnStartPlace, which as written sets the
-        // flag to true.
+        // Leaving the start point trigger invokes DogNotOnStartPlace, which clears the flag.
         points[0].OnExitTrigger = DogNotOnStartPlace;
     }
 
     private void DogNotOnStartPlace()
     {
-        isDogOnStartPlace = true;
+        isDogOnStartPlace = false;
     }
 
     [ContextMenu("MoveToStartPoint")]

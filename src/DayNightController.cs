@@ -55,6 +55,7 @@ public class DayNightController : MonoBehaviour
 
     public void Init()
     {
+        PlayerData.instance.parameters.First(x => x.type == ParamType.Sleep).OnStates[3] += SetNightOnFade;
     }
 
     void OnDestroy()

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 public enum EventPoinType
 {
+    None,
     Toilet, 
     Sleep
 }

@@ -28,6 +28,8 @@ public class MainController : MonoBehaviour
     {
         AudioManager.instance.PlayMenuBackgroundSound();
         menuController.Init();
+        characterControl.Init(PlayerData.instance.selectedSkinId);
+        dayNightController.Init();
 
         if (PlayerData.instance.isFirstStart)
             CreateCharacter();

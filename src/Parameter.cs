@@ -1,5 +1,16 @@
 using System;
 using UnityEngine;
+
+public enum ParamType
+{
+    None, Happiness, Hunger, Toilet, Sleep, Cleanness
+}
+
+public enum ParameterValueState
+{
+    None, Perfect, Good, Normal, Bad
+}
+
 [Serializable]
 public class Parameter
 {
