@@ -94,12 +94,12 @@ public static class Yard
         // The start point's trigger covers the walking space around freePoint; the others lie outside it.
         var points = new[]
         {
-            Point("StartPoint", EventPoinType.None, 5, 0, 0, (0, 0)),
+            Point("StartPoint", EventPoinType.None, 2.5f, 0, 0, (0, 0)),
             Point("LeftPoint", EventPoinType.None, 1, -10, 0, (-5, 2), (-10, 0)),
             Point("RightPoint", EventPoinType.None, 1, 10, 0, (5, 2), (10, 0)),
             Point("ForwardPoint", EventPoinType.None, 1, 0, 10, (2, 5), (0, 10)),
-            Point("ToiletPoint", EventPoinType.Toilet, 1, -8, -8, (-3, -4), (-6, -7), (-8, -8)),
-            Point("SleepPoint", EventPoinType.Sleep, 1, 8, -8, (3, -4), (6, -7), (8, -8)),
+            Point("ToiletPoint", EventPoinType.Toilet, 1, -8, -8, (-4, 0), (-6, -4), (-8, -8)),
+            Point("SleepPoint", EventPoinType.Sleep, 1, 8, -8, (4, 0), (6, -4), (8, -8)),
         };
         Zone("ToiletZone", EventPoinType.Toilet, ParamType.Toilet, -9, -10);
         Zone("SleepZone", EventPoinType.Sleep, ParamType.Sleep, 9, -10);
