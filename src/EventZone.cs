@@ -163,6 +163,7 @@ public class EventZone : MonoBehaviour
                 MainController.instance.characterControl.MoveToStartPoint();
                 MainController.instance.dayNightController.SetDayOnFade();
                 PlayerData.instance.isSleep = false;
+                MainController.instance.characterControl.SetBadMoodPossible(true);
                 // snoreCoroutine is set only when addedParamType is Sleep.
                 StopCoroutine(snoreCoroutine);
                 break;

@@ -176,6 +176,9 @@ public class GameTests
         Assert.Equal(DayState.Day, Daytime);
         Do("wait 10");
         Assert.True(Pet.isDogOnStartPlace && Pet.transitionTarget == null);
+        Need(ParamType.Hunger).SetValue(10);
+        Do("wait 0.1");
+        Assert.True(Playing("BadMoodSound"));
     }
 
     [Fact]
