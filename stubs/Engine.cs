@@ -46,7 +46,6 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             frame = 0;
             time = 0;
-            Time.time = 0;
         }
 
         /// <summary>The application quits: OnApplicationQuit runs, then PlayerPrefs are saved.</summary>
@@ -68,7 +67,6 @@ namespace UnityEngine
         {
             frame++;
             time += frameTime;
-            Time.time = (float)time;
             Time.deltaTime = frameTime;
             foreach (var m in Object.FindObjectsOfType<MonoBehaviour>())
                 if (!m.started && m.isActiveAndEnabled)

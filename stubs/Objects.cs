@@ -294,7 +294,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float time { get; internal set; }
     }
 
     /// <summary>Keeps its values in a text file, one key=value a line; path says which.</summary>
