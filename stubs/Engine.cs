@@ -30,8 +30,9 @@ namespace UnityEngine
             loading = true;
             try { build(); }
             finally { loading = false; }
-            foreach (var g in objects.ToList())
-                Activated(g, g.activeInHierarchy);
+            foreach (var g in objects.Where(g => g.activeInHierarchy).ToList())
+                foreach (var m in g.components.OfType<MonoBehaviour>().ToList())
+                    Awaken(m);
         }
 
         /// <summary>Destroys every object and forgets what was not saved, so the next Load is a new launch.</summary>
