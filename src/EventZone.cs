@@ -111,10 +111,12 @@ public class EventZone : MonoBehaviour
         time = new WaitForSeconds(delay);
 
         // Adds 1 per delay seconds; with 0.065 s, filling 100 points takes about 6.5 seconds.
-        // Leaves automatically at the maximum.
+        // Leaves automatically at the maximum; stops once GetOut has cleared isInZone.
         while (isInZone)
         {
             yield return time;
+            if (!isInZone)
+                break;
             PlayerData.instance.AddParameterValue(addedParamType, +1);
 
             if (PlayerData.instance.CheckParameterValueIsMax(addedParamType))
@@ -153,6 +155,7 @@ public class EventZone : MonoBehaviour
     /// </summary>
     private void GetOut()
     {
+        isInZone = false;
         switch (pointType)
         {
             case EventPoinType.Toilet:

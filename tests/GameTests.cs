@@ -149,10 +149,13 @@ public class GameTests
         Play();
         Do("click ToiletZone");
         Assert.NotNull(Pet.transitionTarget);
-        Do("wait 3", "click SleepZone", "wait 3");
+        Do("wait 3", "click SleepZone", "wait 3.5");
         Assert.True(Pet.way == Pet.points[4].way && GameObject.Find("ToiletZone").GetComponent<EventZone>().isInZone);
-        Do("click ToiletZone", "wait 10");
-        Assert.True(Pet.isDogOnStartPlace && Need(ParamType.Toilet).curValue < 100);
+        Need(ParamType.Toilet).SetValue(99);
+        Do("click ToiletZone", "wait 0.1");
+        Assert.Equal(99, Need(ParamType.Toilet).curValue);
+        Do("wait 10");
+        Assert.True(Pet.isDogOnStartPlace);
         Need(ParamType.Toilet).SetValue(100);
         Do("click ToiletZone");
         Assert.Equal("Refuse", Pet.animator.state);
