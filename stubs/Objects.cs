@@ -299,7 +299,7 @@ namespace UnityEngine
     /// <summary>Keeps its values in a text file, one key=value a line; path says which.</summary>
     public static class PlayerPrefs
     {
-        public static string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "petgame", "prefs.txt");
+        public static string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "petgame", "prefs.txt");
         private static Dictionary<string, string> values;
 
         private static Dictionary<string, string> Values => values ??= File.Exists(path)
