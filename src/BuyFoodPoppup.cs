@@ -4,8 +4,6 @@ public class BuyFoodPoppup : PoppupMenu
 {
     public BuyFoodUIElement[] elements;
 
-    private int tempCurCount;
-
     void Awake()
     {
         base.Awake();
@@ -37,8 +35,7 @@ public class BuyFoodPoppup : PoppupMenu
     {
         for (int i = 0; i < elements.Length; i++)
         {
-            tempCurCount = PlayerData.instance.food[i].curCount;
-            elements[i].countText.text = tempCurCount.ToString();
+            elements[i].countText.text = PlayerData.instance.food[i].curCount.ToString();
             // Buttons are enabled only if current money covers the cost; refreshed on every enable
             // and purchase.
             elements[i].buyButton.interactable = elements[i].cost <= PlayerData.instance.GetMoney();
