@@ -561,17 +561,17 @@ public class CharacterControl : MonoBehaviour
     public void CheckBadMood()
     {
         animator.SetFloat("mood", PlayerData.instance.parameters.First(x => x.type == ParamType.Happiness).curValue);
-        bool flag = false;
+        bool isAnyParameterBad = false;
         for (int i = 0; i < PlayerData.instance.parameters.Length; i++)
         {
             if (PlayerData.instance.parameters[i].curState == ParameterValueState.Bad)
             {
-                flag = true;
+                isAnyParameterBad = true;
                 break;
             }
         }
 
-        if (flag && !PlayerData.instance.isSleep && isCanBadMoodSound)
+        if (isAnyParameterBad && !PlayerData.instance.isSleep && isCanBadMoodSound)
             SetBadMoodAudio(true);
         else
             SetBadMoodAudio(false);

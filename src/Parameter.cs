@@ -75,20 +75,20 @@ public class Parameter
         CheckValueState();
     }
 
-    private float tempF;
+    private float valueFraction;
     private void CheckValueState()
     {
         if (OnValueChange != null)
             OnValueChange();
 
         // Fraction of maximum; e.g. 30 of 100 gives 0.3, matched against statesData thresholds.
-        tempF = ((float)curValue / (float)maxValue);
+        valueFraction = ((float)curValue / (float)maxValue);
 
         // statesData must be ordered by descending minStateValue: the first threshold the fraction
         // reaches wins.
         for (int i = 0; i < data.statesData.Length; i++)
         {
-            if (tempF >= data.statesData[i].minStateValue)
+            if (valueFraction >= data.statesData[i].minStateValue)
             {
                 // Callbacks fire only on a change of state, not on every value change.
                 if (curState != data.statesData[i].state)
