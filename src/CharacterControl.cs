@@ -396,7 +396,7 @@ public class CharacterControl : MonoBehaviour
                 var newRotation = Quaternion.LookRotation(dir);
                 // Slerps from the rotation recorded on entering the start point, so t runs from 0
                 // to 1 over maxRotateTicks frames.
-                transform.rotation = Quaternion.Slerp(rotationBeforSetStart, newRotation, (float)rotateTicks / (float)maxRotateTicks);
+                transform.rotation = Quaternion.Slerp(rotationBeforSetStart, newRotation, (float)rotateTicks / maxRotateTicks);
                 if(rotateTicks > maxRotateTicks)
                 {
                     Debug.Log("Set transition exit and bool");

@@ -82,7 +82,7 @@ public class Parameter
             OnValueChange();
 
         // Fraction of maximum; e.g. 30 of 100 gives 0.3, matched against statesData thresholds.
-        valueFraction = ((float)curValue / (float)maxValue);
+        valueFraction = (float)curValue / maxValue;
 
         // statesData must be ordered by descending minStateValue: the first threshold the fraction
         // reaches wins.
